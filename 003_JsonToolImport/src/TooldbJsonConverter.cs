@@ -21,10 +21,12 @@ namespace JsonToolImport
         public TooldbJsonConverter(Interfaces.ILogger logger)
         {
             this.logger = logger;
+            // All, not Objects, so the root list is written as an object with "$type", "$id" and
+            // "$values", as ImportTooldb and Main's IsMastercamJson expect.
             settings = new JsonSerializerSettings
             {
-                TypeNameHandling = TypeNameHandling.Objects,
-                PreserveReferencesHandling = PreserveReferencesHandling.Objects,
+                TypeNameHandling = TypeNameHandling.All,
+                PreserveReferencesHandling = PreserveReferencesHandling.All,
                 ContractResolver = new JsonUtilities.OrderedPropertyContractResolver(),
             };
 
@@ -216,10 +218,10 @@ namespace JsonToolImport
                     }
 
                 }
-                // The text is only rewritten when duplicates were found; the "unspecified" renames
-                // from above are lost if there were none.
-                json = jObject.ToString();
             }
+            // The text is rewritten in every case, so the "unspecified" renames from above are
+            // kept even when there were no duplicates.
+            json = jObject.ToString();
         }
 
         /// <summary>

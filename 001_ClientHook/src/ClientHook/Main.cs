@@ -281,8 +281,7 @@ namespace ClientHook
                 if (!AllFilesValid(files, fromJson)) { return Result.Fail<int>("One or more files are invalid."); }
                 int badFiles = 0;
 
-                // Starts as a failure so the export direction, which imports nothing, counts one
-                // failed file.
+                // Starts as a failure; each direction sets it once its work is done.
                 Result importResult = Result.Fail("nothing to do");
                 if (fromJson)
                 {
@@ -298,6 +297,13 @@ namespace ClientHook
                         myImport = new(logger, destDirectory, destFile);
                     }
                     importResult = myImport.ImportJson(files, assemblies);
+                }
+                else
+                {
+                    // The export writes the JSON of each library beside it as <name>.json.
+                    JsonToolImport.TooldbJsonConverter converter = new JsonToolImport.TooldbJsonConverter(logger);
+                    files.ForEach(file => File.WriteAllText(Path.ChangeExtension(file, ".json"), converter.ImportTooldb(file)));
+                    importResult = Result.Ok();
                 }
 
                 // An import failure is logged and counted, not returned as a failure, so the

@@ -103,9 +103,9 @@ namespace ClientHook
 
         public MyJsonImport(ILogger logger, string destinationDirectory, string destinationFile)
         {
-            // The logger has to be in progress before construction, because every step logs
+            // The logger has to be running before construction, because every step logs
             // through it.
-            if (logger.GetLogStatus() != LogStatus.InProgress) throw new ArgumentException("Log must be in progress.");
+            if (logger.GetLogStatus() != LogStatus.RUNNING) throw new ArgumentException("Log must be in progress.");
 
             this.logger = logger;
             this.destinationDirectory = destinationDirectory;
@@ -543,7 +543,7 @@ namespace ClientHook
         /// <summary>
         /// Keeps segments from the start of the list up to holderlength minus removelength and
         /// drops the rest. For example, heights 30, 50, 40 with holderlength 120 and removelength
-        /// 50 keep 30 plus the full 50, because the cut lands exactly on the boundary at 70.
+        /// 50 keep 30 and 40 of the 50, because the cut lands at 70.
         /// </summary>
         private void RemoveSegmentsAtWorkpieceSide(Cnc.Tool.Interop.TlHolder holder, double removelength, double holderlength)
         {
@@ -556,12 +556,11 @@ namespace ClientHook
             double maxOverhang = holderlength - removelength;
             foreach (var item in segments)
             {
-                // This height is computed as the part past maxOverhang, not the part before it,
-                // and that part is what gets kept.
+                // Of the segment that straddles maxOverhang only the part before it is kept.
                 if (currOverhand < maxOverhang && (currOverhand + item.m_Height) > maxOverhang)
                 {
                     Cnc.Tool.Interop.TlHolderSegment newItem = new Cnc.Tool.Interop.TlHolderSegment();
-                    newItem.m_Height = item.m_Height - (maxOverhang - currOverhand);
+                    newItem.m_Height = maxOverhang - currOverhand;
                     newItem.m_BottomWidth = item.m_BottomWidth;
                     newItem.m_TopWidth = item.m_TopWidth;
                     newSegments.Add(newItem);
