@@ -4,7 +4,6 @@ using Cnc.Tool.Interop;
 using JsonToolImport;
 using Mastercam.App.Types;
 using NETHookTest.Models;
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;

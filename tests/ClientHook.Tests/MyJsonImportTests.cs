@@ -20,11 +20,10 @@ namespace ClientHook.Tests
             tooldb = Path.Combine(folder, "tools.tooldb");
         }
 
-        private Result Import(MyJsonImport import, string jsonFile, List<MastercamAssembly> assemblies = null)
+        private void Import(MyJsonImport import, string jsonFile, List<MastercamAssembly> assemblies = null)
         {
             Result result = import.ImportJson(new List<string> { jsonFile }, assemblies);
             Assert.True(result.IsSuccess, result.Error);
-            return result;
         }
 
         private MyJsonImport NewImport()
