@@ -24,12 +24,14 @@ namespace ClientHook.Tests
             MyLogger logger = TestFiles.StartLogger(folder);
             string jsonFile = TestFiles.WriteJson(TestFiles.NewFolder(), "tools.json", TestFiles.Tool("E1", MCToolType.EndMill), TestFiles.Tool("F1", MCToolType.FormMill));
             new MyJsonImport(logger, null, Path.Combine(folder, "tools.tooldb")).ImportJson(new List<string> { jsonFile }, null);
+            File.WriteAllText(Path.Combine(folder, "broken.tooldb"), "not a library");
             MethodInfo process = typeof(Main).GetMethod("ProcessFilesInDirectory", BindingFlags.NonPublic | BindingFlags.Static);
 
             Result<int> result = (Result<int>)process.Invoke(null, new object[] { false, folder, logger, null, null });
 
             Assert.True(result.IsSuccess, result.Error);
-            Assert.Equal(0, result.Value);
+            Assert.Equal(1, result.Value);
+            Assert.False(File.Exists(Path.Combine(folder, "broken.json")));
             List<TlToolMill> tools = new TooldbJsonConverter(logger).ImportJson(Path.Combine(folder, "tools.json"), new List<string>());
             Assert.Equal(new[] { "E1", "F1" }, tools.Select(t => t.MfgToolCode));
             Assert.Equal(new List<MCToolType> { MCToolType.EndMill, MCToolType.FormMill }, tools.Select(t => t.GetMCToolType()));

@@ -300,10 +300,21 @@ namespace ClientHook
                 }
                 else
                 {
-                    // The export writes the JSON of each library beside it as <name>.json.
+                    // The export writes the JSON of each library beside it as <name>.json; a file
+                    // that cannot be opened as a library gets none and fails the export.
                     JsonToolImport.TooldbJsonConverter converter = new JsonToolImport.TooldbJsonConverter(logger);
-                    files.ForEach(file => File.WriteAllText(Path.ChangeExtension(file, ".json"), converter.ImportTooldb(file)));
-                    importResult = Result.Ok();
+                    List<string> unreadable = new List<string>();
+                    foreach (string file in files)
+                    {
+                        string json = converter.ImportTooldb(file);
+                        if (json == null)
+                        {
+                            unreadable.Add(Path.GetFileName(file));
+                            continue;
+                        }
+                        File.WriteAllText(Path.ChangeExtension(file, ".json"), json);
+                    }
+                    importResult = unreadable.Count == 0 ? Result.Ok() : Result.Fail("Cannot open the tool library: " + string.Join(", ", unreadable));
                 }
 
                 // An import failure is logged and counted, not returned as a failure, so the
