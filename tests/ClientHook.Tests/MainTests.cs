@@ -18,6 +18,25 @@ namespace ClientHook.Tests
     {
         private readonly string folder = TestFiles.NewFolder();
 
+        private static Result<int> Process(bool fromJson, string directory, MyLogger logger, string destFile)
+        {
+            MethodInfo process = typeof(Main).GetMethod("ProcessFilesInDirectory", BindingFlags.NonPublic | BindingFlags.Static);
+            return (Result<int>)process.Invoke(null, new object[] { fromJson, directory, logger, null, destFile });
+        }
+
+        [Fact]
+        public void ProcessFilesInDirectory_Import_ImportsTheJsonOfSubfolders()
+        {
+            string tooldb = Path.Combine(folder, "tools.tooldb");
+            string temp = Path.Combine(folder, "temp");
+            TestFiles.WriteJson(Directory.CreateDirectory(Path.Combine(temp, "sub")).FullName, "tools.json", TestFiles.Tool("S1", MCToolType.EndMill));
+
+            Result<int> result = Process(true, temp, TestFiles.StartLogger(folder), tooldb);
+
+            Assert.Equal(0, result.Value);
+            Assert.Equal("S1", TestFiles.OpenLibrary(tooldb).Objects.OfType<TlToolMill>().Single().MfgToolCode);
+        }
+
         [Fact]
         public void ProcessFilesInDirectory_Export_WritesTheJsonOfEachLibraryBesideIt()
         {
@@ -25,9 +44,8 @@ namespace ClientHook.Tests
             string jsonFile = TestFiles.WriteJson(TestFiles.NewFolder(), "tools.json", TestFiles.Tool("E1", MCToolType.EndMill), TestFiles.Tool("F1", MCToolType.FormMill));
             new MyJsonImport(logger, null, Path.Combine(folder, "tools.tooldb")).ImportJson(new List<string> { jsonFile }, null);
             File.WriteAllText(Path.Combine(folder, "broken.tooldb"), "not a library");
-            MethodInfo process = typeof(Main).GetMethod("ProcessFilesInDirectory", BindingFlags.NonPublic | BindingFlags.Static);
 
-            Result<int> result = (Result<int>)process.Invoke(null, new object[] { false, folder, logger, null, null });
+            Result<int> result = Process(false, folder, logger, null);
 
             Assert.True(result.IsSuccess, result.Error);
             Assert.Equal(1, result.Value);
@@ -43,9 +61,16 @@ namespace ClientHook.Tests
             foreach (string name in new[] { "good", "bad" })
             {
                 using (ZipArchive zip = ZipFile.Open(Path.Combine(folder, name + ".zip"), ZipArchiveMode.Create))
-                using (StreamWriter entry = new StreamWriter(zip.CreateEntry(name + ".json").Open()))
                 {
-                    entry.Write(name == "good" ? File.ReadAllText(TestFiles.WriteJson(TestFiles.NewFolder(), "tools.json")) : "[]");
+                    using (StreamWriter entry = new StreamWriter(zip.CreateEntry(name + ".json").Open()))
+                    {
+                        entry.Write(name == "good" ? File.ReadAllText(TestFiles.WriteJson(TestFiles.NewFolder(), "tools.json")) : "[]");
+                    }
+                    // Both ZIPs hold an errors.txt.
+                    using (StreamWriter entry = new StreamWriter(zip.CreateEntry("errors.txt").Open()))
+                    {
+                        entry.Write("note of " + name);
+                    }
                 }
             }
             MethodInfo extract = typeof(Main).GetMethod("ExtractZipFiles", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -19,6 +19,8 @@ namespace ClientHook.Tests
             logger.StopLogger();
 
             Assert.Contains("Warning: tool without holder", File.ReadAllText(path));
+            // Stopping releases the log file.
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
     }
 }

@@ -84,6 +84,7 @@ namespace ClientHook
         /// <returns>Mastercam boolean value</returns>
         private MCamReturn SetupAndPerformOperation(bool fromJson, string browserDialogMessage)
         {
+            MyLogger logger = null;
             try
             {
                 // Prompt the user to save their file first before continuing.
@@ -98,7 +99,6 @@ namespace ClientHook
                 string temporaryDirectory = ""; // Temporary working directory = shortest way to source directory (= projectdirectory)
                 string destinationDirectory = null;
                 string destinationFile = null;
-                MyLogger logger;
                 string prefix;
                 MCamReturn retVal;
 
@@ -136,11 +136,12 @@ namespace ClientHook
                     if (string.IsNullOrEmpty(temporaryDirectory)) { return MCamReturn.Cancel; }
                     List<string> ziperrorfiles = ExtractZipFiles(Path.Combine(temporaryDirectory, @"temp")); // Entpacke die DB-Dateien für den Import
                     // Any bad archive or JSON aborts before the logger starts, so nothing is
-                    // imported and no log is written.
+                    // imported and no log is written; the copied and extracted files are deleted.
                     if (ziperrorfiles.Count > 0)
                     {
                         ziperrorfiles.Add("\r\n\r\nThe import was canceled. No data was imported.");
                         DialogManager.Error(string.Join("\r\n", ziperrorfiles), "Errors occurred during import");
+                        DeleteDirectory(temporaryDirectory);
                         return MCamReturn.Cancel;
                     }
                 }
@@ -181,8 +182,8 @@ namespace ClientHook
                     }
                 }
 
-                // Not reached when an exception jumps to the outer catch, so the trace listener
-                // stays open in that case.
+                // Not reached when an exception jumps to the outer catch, which stops the logger
+                // itself.
                 logger.StopLogger();
 
                 return retVal;
@@ -190,7 +191,9 @@ namespace ClientHook
             catch (Exception e)
             {
                 // Any failure, including a log path the logger rejects, ends here as a Mastercam
-                // error dialog.
+                // error dialog; a logger that is still running is stopped, so the log file is
+                // released.
+                if (logger?.GetLogStatus() == LogStatus.RUNNING) logger.StopLogger();
                 DialogManager.Exception(new MastercamException(e.Message));
                 return MCamReturn.ErrorsOccurred;
             }
@@ -262,13 +265,15 @@ namespace ClientHook
                 string jsonImportFilePattern = fromJson ? "*.json" : "*.tooldb";
                 string toolAssemblyFilePattern = "*.xml";
                 string errorFilePattern = "*.txt";
+                // An import also searches the subfolders that the ZIPs were extracted into.
+                SearchOption searchOption = fromJson ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
                 // Get all JSON-Files (or TOOLDB Files in the temporary directory
-                List<string> files = new List<string>(Directory.GetFiles(directoryPath, jsonImportFilePattern, SearchOption.TopDirectoryOnly));
-                List<string> xmlfiles = new List<string>(Directory.GetFiles(directoryPath, toolAssemblyFilePattern, SearchOption.TopDirectoryOnly));
+                List<string> files = new List<string>(Directory.GetFiles(directoryPath, jsonImportFilePattern, searchOption));
+                List<string> xmlfiles = new List<string>(Directory.GetFiles(directoryPath, toolAssemblyFilePattern, searchOption));
                 // Assemblies are read before the error notes are shown, so an unreadable XML stops
                 // the run before the user is asked.
                 List<MastercamAssembly> assemblies = readXMLToAssemblies(xmlfiles);
-                List<string> errorfiles = new List<string>(Directory.GetFiles(directoryPath, errorFilePattern, SearchOption.TopDirectoryOnly));
+                List<string> errorfiles = new List<string>(Directory.GetFiles(directoryPath, errorFilePattern, searchOption));
                 // The user sees the preparation problems and may stop the import; answering Yes
                 // continues with the same files.
                 if (errorfiles.Count > 0)
@@ -494,9 +499,11 @@ namespace ClientHook
 
                 return uniqueTempDir;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure to create or copy gives null, which the caller treats as cancel.
+                // Any failure to create or copy is shown, then gives null, which the caller treats
+                // as cancel.
+                DialogManager.Error("The ZIP files could not be copied to a temporary folder: " + ex.Message, "Errors occurred during import");
                 return null;
             }
         }
@@ -520,8 +527,19 @@ namespace ClientHook
 
                 foreach (string zipFile in zipFiles)
                 {
-                    // Entpacke jede ZIP-Datei in das Zielverzeichnis
-                    ZipFile.ExtractToDirectory(zipFile, directoryPath);
+                    // Entpacke jede ZIP-Datei in das Zielverzeichnis; a file of the same name from an
+                    // earlier ZIP is overwritten, as same-named ZIPs are when they are copied.
+                    using (ZipArchive archive = ZipFile.OpenRead(zipFile))
+                    {
+                        foreach (ZipArchiveEntry entry in archive.Entries)
+                        {
+                            string target = Path.GetFullPath(Path.Combine(directoryPath, entry.FullName));
+                            // Every entry stays inside the folder, as with ExtractToDirectory.
+                            if (!target.StartsWith(Path.GetFullPath(directoryPath) + Path.DirectorySeparatorChar)) throw new IOException($"The entry {entry.FullName} lies outside the folder.");
+                            Directory.CreateDirectory(Path.GetDirectoryName(target));
+                            if (entry.Name.Length > 0) entry.ExtractToFile(target, true);
+                        }
+                    }
                     Console.WriteLine($"Datei entpackt: {zipFile} -> {directoryPath}");
                     // Entry names are read from the archive and combined with the folder, so JSON
                     // entries in subfolders are checked at their extracted paths.
@@ -671,9 +689,8 @@ namespace ClientHook
 
             foreach (string file in files)
             {
-                // The extension test is case-sensitive, so a name ending in ".JSON" makes the
-                // whole set invalid.
-                if (!file.EndsWith(extension) || !File.Exists(file))
+                // The extension test ignores case, as the file search does.
+                if (!file.EndsWith(extension, StringComparison.OrdinalIgnoreCase) || !File.Exists(file))
                 {
                     return false;
                 }

@@ -140,7 +140,7 @@ namespace ClientHook
 
                 string resultFilePath = "";
                 if (!string.IsNullOrEmpty(destinationDirectory))
-                    resultFilePath = Path.Combine(destinationDirectory, Path.GetFileName(jsonFiles.FirstOrDefault().Replace(".json", ".tooldb")));
+                    resultFilePath = Path.Combine(destinationDirectory, Path.GetFileName(Path.ChangeExtension(jsonFiles.FirstOrDefault(), ".tooldb")));
                 else resultFilePath = destinationFile;
 
                 // PromptOverwrite always returns Overwrite, so the existing file is kept and new
@@ -187,6 +187,7 @@ namespace ClientHook
         private Result ConvertAndAdjustJsonTools(IList<string> jsonFiles, string tooldbFile, List<CSMastercamAssembly.MastercamAssembly> assemblies = null)
         {
             List<string> errorMessages = new List<string>();
+            Cnc.Tool.Interop.ToolLibrarySystem toolLibrary = null;
             try
             {
                 List<Cnc.Tool.Interop.TlToolMill> jsonTools = new List<Cnc.Tool.Interop.TlToolMill>();
@@ -211,7 +212,7 @@ namespace ClientHook
                 // adjust the toolnumbers and add them to the library
                 var adjustedTools = new List<Cnc.Tool.Interop.TlObject>();
                 List<Cnc.Tool.Interop.TlToolMill> existingTools = new List<Cnc.Tool.Interop.TlToolMill>();
-                Cnc.Tool.Interop.ToolLibrarySystem toolLibrary = new Cnc.Tool.Interop.ToolLibrarySystem();
+                toolLibrary = new Cnc.Tool.Interop.ToolLibrarySystem();
                 toolLibrary.OpenLibrary(tooldbFile, false);
                 toolLibrary.GetAllTlToolMills(existingTools);
 
@@ -456,6 +457,8 @@ namespace ClientHook
             }
             catch (Exception ex)
             {
+                // A library that was opened is closed on failure too.
+                toolLibrary?.CloseLibrary();
                 return Result.Fail(ex.Message + "\r\n" + ex.StackTrace + " \r\n Further errors: " + string.Join("\r\n", errorMessages));
             }
         }
@@ -778,9 +781,9 @@ namespace ClientHook
 
             // import the STEP file
             Cnc.Tool.Interop.TlProfileResult profileResult = Cnc.Tool.Interop.ToolProfileImporter.ImportFromFile(filePath, 1, true, ref tempFile);
-            // The result is only checked in debug builds. In release the profile is assigned
-            // whatever the result code is.
+            // Checked in every build, so a holder never gets the profile of a failed import.
             System.Diagnostics.Debug.Assert(profileResult.resultCode == Cnc.Tool.Interop.TlProfileResultCode.Success, "Error result");
+            if (profileResult.resultCode != Cnc.Tool.Interop.TlProfileResultCode.Success) throw new IOException($"The holder file {filePath} could not be imported: {profileResult.errorMessage}");
 
             holder.StoredProfile = profileResult.profile;
 

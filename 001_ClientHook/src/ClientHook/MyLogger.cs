@@ -132,10 +132,10 @@ namespace ClientHook
             Trace.TraceInformation(String.Format("Ended job: {0}", EndTime));
 
             Trace.TraceInformation(String.Format("Total time for job: {0}", duration));
-            // Clearing and closing the process-wide Trace releases the log file, so it can be
-            // opened from PromptLogOpen afterwards.
-            Trace.Listeners.Clear();
+            // Closing the process-wide Trace before its listeners are cleared releases the log
+            // file.
             Trace.Close();
+            Trace.Listeners.Clear();
         }
 
         /// <summary>
