@@ -528,7 +528,7 @@ namespace ClientHook
                 foreach (string zipFile in zipFiles)
                 {
                     // Entpacke jede ZIP-Datei in das Zielverzeichnis; a file of the same name from an
-                    // earlier ZIP is overwritten, as same-named ZIPs are when they are copied.
+                    // earlier ZIP is overwritten.
                     using (ZipArchive archive = ZipFile.OpenRead(zipFile))
                     {
                         foreach (ZipArchiveEntry entry in archive.Entries)
