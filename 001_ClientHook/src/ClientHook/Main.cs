@@ -527,15 +527,18 @@ namespace ClientHook
 
                 foreach (string zipFile in zipFiles)
                 {
-                    // Entpacke jede ZIP-Datei in das Zielverzeichnis; a file of the same name from an
-                    // earlier ZIP is overwritten.
+                    // Entpacke jede ZIP-Datei in das Zielverzeichnis
+                    // A file of the same name from an earlier ZIP is overwritten.
                     using (ZipArchive archive = ZipFile.OpenRead(zipFile))
                     {
                         foreach (ZipArchiveEntry entry in archive.Entries)
                         {
                             string target = Path.GetFullPath(Path.Combine(directoryPath, entry.FullName));
                             // Every entry stays inside the folder, as with ExtractToDirectory.
-                            if (!target.StartsWith(Path.GetFullPath(directoryPath) + Path.DirectorySeparatorChar)) throw new IOException($"The entry {entry.FullName} lies outside the folder.");
+                            if (!target.StartsWith(Path.GetFullPath(directoryPath) + Path.DirectorySeparatorChar))
+                            {
+                                throw new IOException($"The entry {entry.FullName} lies outside the folder.");
+                            }
                             Directory.CreateDirectory(Path.GetDirectoryName(target));
                             if (entry.Name.Length > 0) entry.ExtractToFile(target, true);
                         }
