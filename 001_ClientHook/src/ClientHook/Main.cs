@@ -70,7 +70,7 @@ namespace ClientHook
             // it.
             Control parent = Control.FromHandle(MastercamWindow.GetHandle().Handle);
             // The handler is not kept in a variable here; it is only constructed around the form.
-            ModelessDialogTabsHandler modelessHandler = new ModelessDialogTabsHandler(settings);
+            new ModelessDialogTabsHandler(settings);
             settings.StartPosition = FormStartPosition.CenterScreen;
             settings.Show(parent);
             return MCamReturn.NoErrors;
@@ -213,20 +213,20 @@ namespace ClientHook
                 Cursor.Current = Cursors.WaitCursor;
                 // The Result carries the count of failed imports; a failure means the run could
                 // not proceed at all.
-                var operationResultFailiure = ProcessFilesInDirectory(fromJson, projectDirectory, logger, destinationDirectory, destinationFile);
-                if (operationResultFailiure.IsFailure)
+                var operationResult = ProcessFilesInDirectory(fromJson, projectDirectory, logger, destinationDirectory, destinationFile);
+                if (operationResult.IsFailure)
                 {
-                    PromptLogOpen($"Operation Unsuccessful:\n{operationResultFailiure.Error}", logger);
-                    logger.LogError(operationResultFailiure.Error);
+                    PromptLogOpen($"Operation Unsuccessful:\n{operationResult.Error}", logger);
+                    logger.LogError(operationResult.Error);
                     return MCamReturn.ErrorsOccurred;
                 }
                 else
                 {
                     // ProcessFilesInDirectory adds at most one to this count for the whole import,
                     // so the number shown is 0 or 1.
-                    if (operationResultFailiure.Value > 0)
+                    if (operationResult.Value > 0)
                     {
-                        PromptLogOpen($"{operationResultFailiure.Value} file(s) failed to import.", logger);
+                        PromptLogOpen($"{operationResult.Value} file(s) failed to import.", logger);
                     }
                     else
                     {
@@ -365,7 +365,7 @@ namespace ClientHook
             return Result.Ok();
         }
 
-        private static List<MastercamAssembly>? readXMLToAssemblies(List<string> xmlfiles)
+        private static List<MastercamAssembly> readXMLToAssemblies(List<string> xmlfiles)
         {
 
             // Never null here, since the caller always passes a list, so the result is a list
