@@ -295,9 +295,9 @@ namespace ClientHook
                                 // A tool matches by name plus either the short manufacturer code
                                 // or the full name from manufacturerData. This works because
                                 // AdjustTool has already replaced short codes with full names.
-                                maintool = (maintool = adjustedTools.OfType<Cnc.Tool.Interop.TlToolMill>().FirstOrDefault(c =>
+                                maintool = adjustedTools.OfType<Cnc.Tool.Interop.TlToolMill>().FirstOrDefault(c =>
                                     c.Name == maintoolitem.Name && (c.Manufacturer?.Name == maintoolitem.ManufacturerName || c.Manufacturer?.Name == fullname)
-                                ));
+                                );
                                 if (maintool != null)
                                 {
                                     // Clones are added with new IDs, so the same library tool or
@@ -553,29 +553,29 @@ namespace ClientHook
             List<Cnc.Tool.Interop.TlHolderSegment> segments = holder.GetSegments();
             List<Cnc.Tool.Interop.TlHolderSegment> newSegments = new List<Cnc.Tool.Interop.TlHolderSegment>();
 
-            double currOverhand = 0;
+            double currOverhang = 0;
             // If removelength is not smaller than holderlength, this is zero or less. No segment
             // is then kept, and the holder ends up with an empty segment list.
             double maxOverhang = holderlength - removelength;
             foreach (var item in segments)
             {
                 // Of the segment that straddles maxOverhang only the part before it is kept.
-                if (currOverhand < maxOverhang && (currOverhand + item.m_Height) > maxOverhang)
+                if (currOverhang < maxOverhang && (currOverhang + item.m_Height) > maxOverhang)
                 {
                     Cnc.Tool.Interop.TlHolderSegment newItem = new Cnc.Tool.Interop.TlHolderSegment();
-                    newItem.m_Height = maxOverhang - currOverhand;
+                    newItem.m_Height = maxOverhang - currOverhang;
                     newItem.m_BottomWidth = item.m_BottomWidth;
                     newItem.m_TopWidth = item.m_TopWidth;
                     newSegments.Add(newItem);
                 }
-                else if (currOverhand < maxOverhang)
+                else if (currOverhang < maxOverhang)
                 {
                     newSegments.Add(item);
                 }
-                currOverhand += item.m_Height;
+                currOverhang += item.m_Height;
                 // Stops once the running length reaches the limit, so the segments after it are
                 // never added.
-                if (currOverhand >= maxOverhang)
+                if (currOverhang >= maxOverhang)
                 {
                     break;
                 }
@@ -704,16 +704,15 @@ namespace ClientHook
             // Here the tool is switched back to parametric display instead.
             if (profileResult.resultCode == Cnc.Tool.Interop.TlProfileResultCode.Success && profileResult.profile.ValidateProfileQuadrant())
             {               
-                var tranformedResult = TransformProfile(tool, profileResult);
-                if (tranformedResult.IsFailure)
+                var transformedResult = TransformProfile(tool, profileResult);
+                if (transformedResult.IsFailure)
                 {
-                    return Result.Fail(tranformedResult.Error);
+                    return Result.Fail(transformedResult.Error);
                 }
 
-                profileResult = tranformedResult.Value;
+                profileResult = transformedResult.Value;
 
                 //Geometry file passed validation. Set tool to display type to custom and assign it's profile to the tool.
-                tool.StoredProfile = new Cnc.Tool.Interop.TlProfile();
                 tool.StoredProfile = profileResult.profile;
 
                 // Custom display and IsCustom are set only after the profile has been stored.
