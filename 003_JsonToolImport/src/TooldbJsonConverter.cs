@@ -142,7 +142,7 @@ namespace JsonToolImport
             // outside the tool assembly, primitives, string, decimal, arrays and
             // System.Collections.Generic generics over those stops the import with an exception.
             CheckTypeNames(json);
-            var IsMetric = MastercamSettings.IsMetric();
+            var isMetric = MastercamSettings.IsMetric();
             // Deserialization runs with the system flag forced to inch, so values stored in the
             // file are read as written and not converted on the way in; the finally block puts
             // back the caller's setting even when deserialization throws.
@@ -154,7 +154,7 @@ namespace JsonToolImport
             }
             finally
             {
-                MastercamSettings.SetSysIsMetric(IsMetric);
+                MastercamSettings.SetSysIsMetric(isMetric);
             }
 
 
@@ -174,12 +174,12 @@ namespace JsonToolImport
         private void HandleMissingAndDuplicateMfgToolCodes(ref string json, bool removeDuplicates)
         {
             var jObject = JObject.Parse(json);
-            var Index = 0;
+            var index = 0;
 
             // Handle any tools that don't have an MfgToolCode defined
             foreach (JToken token in jObject["$values"].Where(x => string.IsNullOrEmpty(x["MfgToolCode"].ToString())))
             {
-                token["MfgToolCode"] = "unspecified " + ++Index;
+                token["MfgToolCode"] = "unspecified " + ++index;
             }
             // Check if duplicate MfgToolCode exists and handle
             var found = new HashSet<string>();
@@ -210,10 +210,10 @@ namespace JsonToolImport
                         logger.LogInformation($"Renaming MfgToolCode on tools with MfgToolCode = {group.MfgToolCode}, Count = {group.JTokens.Count()}");
                         // Numbering restarts for each code. Example: four tools coded "A" keep the
                         // first as "A" and rename the rest "A(1)", "A(2)", "A(3)".
-                        Index = 0;
+                        index = 0;
                         foreach (var jToken in group.JTokens)
                         {
-                            jToken["MfgToolCode"] = jToken["MfgToolCode"] + "(" + ++Index + ")";
+                            jToken["MfgToolCode"] = jToken["MfgToolCode"] + "(" + ++index + ")";
                         }
                     }
 
@@ -305,10 +305,10 @@ namespace JsonToolImport
         private void HandleMissingAndDuplicateMfgToolCodes(List<TlToolMill> tools, bool removeDuplicates)
         {
             // Handle any tools that don't have an MfgToolCode defined
-            var Index = 0;
+            var index = 0;
             foreach (TlToolMill tool in tools.Where(x => string.IsNullOrEmpty(x.MfgToolCode)))
             {
-                tool.MfgToolCode = "unspecified " + ++Index;
+                tool.MfgToolCode = "unspecified " + ++index;
             }
             // Check if duplicate MfgToolCode exists and handle
             var found = new HashSet<string>();
@@ -342,10 +342,10 @@ namespace JsonToolImport
                     foreach (var group in groups)
                     {
                         logger.LogInformation($"Renaming MfgToolCode on tools with MfgToolCode = {group.MfgToolCode}, Count = {group.Tools.Count()}");
-                        Index = 0;
+                        index = 0;
                         foreach (var tool in group.Tools)
                         {
-                            tool.MfgToolCode = tool.MfgToolCode + "(" + ++Index + ")";
+                            tool.MfgToolCode = tool.MfgToolCode + "(" + ++index + ")";
                         }
                     }
 
@@ -373,7 +373,7 @@ namespace JsonToolImport
 
             } catch (Exception e)
             {
-                logger.LogError("At least one component is missing one of the properties \"" + "MfgToolCode" + "\" or \"" + "MCToolType" + "\".");
+                logger.LogError("At least one component is missing one of the properties \"MfgToolCode\" or \"MCToolType\".");
                 // Rethrowing with "throw e" resets the stack trace to this line.
                 throw e;
             }
@@ -390,9 +390,7 @@ namespace JsonToolImport
         {
             // Always renames, never removes, so no tool is lost before the map is built.
             HandleMissingAndDuplicateMfgToolCodes(tools, false); // Fixes no MfgToolCodes and duplicates
-            var toolMap = tools.ToDictionary(x => x.MfgToolCode, x => x.GetMCToolType());
-
-            return toolMap;
+            return tools.ToDictionary(x => x.MfgToolCode, x => x.GetMCToolType());
         }
     }
 }
