@@ -282,7 +282,7 @@ namespace JsonToolImport
 
                 // Walks children from the end and stops at the first IsMetric found; if the tool
                 // has none, the tool is left unchanged.
-                foreach (var item in ((JContainer)token).Children().Reverse())
+                foreach (var item in token.Children().Reverse())
                 {
 
 

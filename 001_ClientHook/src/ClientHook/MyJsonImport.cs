@@ -119,7 +119,6 @@ namespace ClientHook
         {
             this.antiCollisionFileExt = antiCollisionFileExt;
             this.directFromFile = directFromFile;
-            this.destinationFile = destinationFile;
         }
 
         #endregion Constructors
